@@ -227,12 +227,14 @@ public class FBController : MonoBehaviour {
 		if (scoreList.Count == 0)
 		{
 			Debug.Log("Player's score doesn't exist, returning 0");
-			// An empty result caches 0, so a later SendScore posts any positive score.
+			// An empty result caches 0, so the waiting SendScore below posts any positive score.
 			playerScore = 0;
-			return;
 		}
-		Dictionary<string, object> dict = (Dictionary<string, object>)scoreList[0];
-		playerScore = int.Parse(dict["score"].ToString());
+		else
+		{
+			Dictionary<string, object> dict = (Dictionary<string, object>)scoreList[0];
+			playerScore = int.Parse(dict["score"].ToString());
+		}
 		if (scoreCallback != null) {
 			// Passes the score that SendScore was originally asked to post, so SendScore runs
 			// again now that playerScore is known.

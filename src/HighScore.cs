@@ -164,6 +164,7 @@ public class HighScore : MonoBehaviour {
         if (FB.IsLoggedIn && onLogIn != null) {
             onLogIn();
         }
+        AuthCallback(result);
     }
 
 	public void LogToFB(){

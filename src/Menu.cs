@@ -24,6 +24,8 @@ public class Menu : MonoBehaviour {
 
 	public void Pause(){
 		pause = !pause;
+		PauseScreen.SetActive (pause);
+		Time.timeScale = pause ? 0 : 1;
 		PauseText.GetComponent<Text> ().text = "Resume";
 	}
 
