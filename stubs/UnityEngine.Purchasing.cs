@@ -27,7 +27,6 @@ namespace UnityEngine.Purchasing {
 	public class ProductDefinition {
 		public string id;
 		public string storeSpecificId;
-		public ProductType type;
 	}
 
 	public class Product {
@@ -55,7 +54,7 @@ namespace UnityEngine.Purchasing {
 		public static ConfigurationBuilder Instance(StandardPurchasingModule module) { return new ConfigurationBuilder(); }
 
 		public ConfigurationBuilder AddProduct(string id, ProductType type) {
-			products.all.Add(new Product { definition = new ProductDefinition { id = id, storeSpecificId = id, type = type }, availableToPurchase = true });
+			products.all.Add(new Product { definition = new ProductDefinition { id = id, storeSpecificId = id }, availableToPurchase = true });
 			return this;
 		}
 	}

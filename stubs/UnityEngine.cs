@@ -103,13 +103,14 @@ namespace UnityEngine {
 			public string name;
 			public IEnumerator steps;
 			public float wake;
+			public int frame;
 		}
 
 		internal bool started;
 		internal List<Routine> routines = new List<Routine>();
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Begin(routine, null); }
-		public Coroutine StartCoroutine(string method) { return Begin((IEnumerator)Method(method, 0).Invoke(this, null), method); }
+		public void StartCoroutine(IEnumerator routine) { Begin(routine, null); }
+		public void StartCoroutine(string method) { Begin((IEnumerator)Method(method, 0).Invoke(this, null), method); }
 		public void StopCoroutine(string method) { routines.RemoveAll(r => r.name == method); }
 		public void Invoke(string method, float time) { Begin(Later(method, time), null); }
 
@@ -118,15 +119,14 @@ namespace UnityEngine {
 			Send(method);
 		}
 
-		Coroutine Begin(IEnumerator steps, string name) {
+		void Begin(IEnumerator steps, string name) {
 			Routine r = new Routine { name = name, steps = steps };
 			routines.Add(r);
 			Resume(r);
-			return new Coroutine();
 		}
 
 		internal void RunRoutines() {
-			foreach (Routine r in routines.Where(r => r.wake <= Time.time).ToList())
+			foreach (Routine r in routines.Where(r => r.wake <= Time.time && r.frame < Host.frame).ToList())
 				if (routines.Contains(r))
 					Resume(r);
 		}
@@ -137,7 +137,8 @@ namespace UnityEngine {
 				return;
 			}
 			WaitForSeconds wait = r.steps.Current as WaitForSeconds;
-			r.wake = Time.time + (wait == null ? Time.deltaTime / 2 : wait.seconds);
+			r.wake = Time.time + (wait == null ? 0 : wait.seconds);
+			r.frame = Host.frame;
 		}
 
 		MethodInfo Method(string method, int arguments) {
@@ -151,8 +152,6 @@ namespace UnityEngine {
 				m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
 		}
 	}
-
-	public class Coroutine { }
 
 	public class Transform : Component {
 		internal readonly List<Transform> children = new List<Transform>();
@@ -205,7 +204,6 @@ namespace UnityEngine {
 		public float magnitude { get { return N.Length(); } }
 		public Vector3 normalized { get { return magnitude == 0 ? zero : this / magnitude; } }
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-		public static float Dot(Vector3 a, Vector3 b) { return System.Numerics.Vector3.Dot(a.N, b.N); }
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
@@ -300,7 +298,7 @@ namespace UnityEngine {
 		public static int height { get { return 720; } }
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Stationary, Ended }
 	public enum KeyCode { None, Escape }
 
 	public struct Touch {
@@ -410,10 +408,9 @@ namespace UnityEngine {
 		public Vector3 velocity;
 		public bool isKinematic;
 		public float drag;
-		public float mass = 1;
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) {
-			velocity = velocity + force / mass * (mode == ForceMode.Force ? Time.deltaTime : 1);
+			velocity = velocity + force * (mode == ForceMode.Force ? Time.deltaTime : 1);
 		}
 
 		// Pushes away from the position, weaker with distance; straight up from the body's own centre.
@@ -461,9 +458,8 @@ namespace UnityEngine {
 
 	// There is no network here: the download ends at once with a blank placeholder.
 	public class WWW {
-		public readonly string url;
 		public readonly Texture2D texture = new Texture2D(64, 64) { name = "blank" };
-		public WWW(string url) { this.url = url; }
+		public WWW(string url) { }
 	}
 
 	public class HideInInspector : Attribute { }
@@ -506,6 +502,7 @@ namespace UnityEngine {
 	public static class Host {
 		internal static readonly List<GameObject> roots = new List<GameObject>();
 		internal static int sceneToLoad = -1;
+		internal static int frame;
 		public static bool quit { get; internal set; }
 
 		// Every object of the scene, active or not.
@@ -548,6 +545,7 @@ namespace UnityEngine {
 		public static void Step() {
 			Time.deltaTime = Time.timeScale / 60f;
 			Time.time += Time.deltaTime;
+			frame++;
 			Run("FixedUpdate");
 			foreach (Rigidbody body in Active().Select(g => g.GetComponent<Rigidbody>()).Where(b => b != null && !b.isKinematic)) {
 				body.transform.position = body.transform.position + body.velocity * Time.deltaTime;
