@@ -41,6 +41,7 @@ public class CourseManager : MonoBehaviour {
 		playerScript = player1.GetComponent<PlayerController> ();
 		playerScript2 = player2.GetComponent<PlayerController> ();
 		course = 1;
+		touchable = true;
 	}
 
 	public void NextCourse(){

@@ -99,12 +99,13 @@ public class Jobs {
 	public void NextCourseMovesOnTwiceThenSavesAndReturnsToTheMenu() {
 		string[] holeOut = { "hit Ball1 Hole", "wait 0.1", "hit Ball2 Hole", NextCourse, "wait 0.5" };
 		string output = Game.Play(2, "wait 0.1", holeOut, "show GameStuff", "show ScoreBoard", "show Ball1", holeOut, "show GameStuff",
-			holeOut, "show \"Music(Clone)\"");
+			holeOut, "show \"Music(Clone)\"", Game.Navigate(432), Game.Stroke(0.5f), "wait 0.1", "show StrokeText");
 		Assert.Equal(new[] { "(40.00, 0.50, -16.00)", "(85.00, 16.00, -25.00)" }, Game.Shows(output, "GameStuff").Select(l => l.Split("position ")[1].Trim()));
 		Assert.StartsWith("ScoreBoard: inactive", Game.Shows(output, "ScoreBoard")[0]);
 		Assert.StartsWith("Ball1: active", Game.Shows(output, "Ball1")[0]);
 		Game.InOrder(output, "Analytics gameOver: score = -6", "Analytics gameOver: score = 10", "Scene 1");
 		Assert.Contains("clip MenuMusic", Game.Shows(output, "Music(Clone)")[0]);
+		Assert.Equal("Strokes = 1", Game.Texts(output, "StrokeText")[0]);
 	}
 
 	[Fact]
