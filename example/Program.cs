@@ -87,8 +87,8 @@ public static class Program {
 		return g;
 	}
 
-	static Text Label(string name, Transform parent = null, bool active = true) {
-		return Make(name, parent, active: active).AddComponent<Text>();
+	static Text Label(string name, Transform parent = null) {
+		return Make(name, parent).AddComponent<Text>();
 	}
 
 	static Sprite Art(string name) {
