@@ -1,6 +1,7 @@
 // Stand-in for the Facebook sign-in and scores service, Facebook.Unity. One stand-in user logs in;
 // the scores posted to /me/scores are kept in memory for the run and answered by GET /me/scores and
-// /app/scores in the Graph API's JSON shape, on the next frame as over a network. Share and invite print what their dialogs would show.
+// /app/scores in the Graph API's JSON shape, on the next frame as over a network. Share and invite
+// print what their dialogs would show.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -536,7 +536,7 @@ namespace UnityEngine {
 			if (c == null || !c.enabled || (own != null && !own.enabled))
 				return;
 			string message = ends ? "OnCollisionExit" : c.isTrigger ? "OnTriggerEnter" : "OnCollisionEnter";
-			body.SendMessage(message, c.isTrigger ? (object)c : new Collision { gameObject = other });
+			body.SendMessage(message, message == "OnTriggerEnter" ? (object)c : new Collision { gameObject = other });
 		}
 
 		// One frame of 1/60 s: FixedUpdate, the bodies' motion, Update, coroutines and Invokes that
