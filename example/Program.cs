@@ -137,6 +137,8 @@ public static class Program {
 	// buttons sit at the screen's centre column: Play at y 432, Store 288, Highscores 144, and Back
 	// at 72 on each side panel.
 	static void Menu() {
+		// The Loader starts first: on a first run it writes the scores that the table's Start shows.
+		Loader();
 		Camera camera = MainCamera(0, 0, -10);
 		camera.orthographic = true;
 		Transform store = Make("StoreHolder").transform, menu = Make("MenuHolder").transform, scores = Make("HighscoresHolder").transform;
@@ -149,7 +151,7 @@ public static class Program {
 
 		HighScore highScore = Make("HighScore", scores).AddComponent<HighScore>();
 		Transform board = Make("Board", highScore.transform).transform, views = Make("Views", board).transform;
-		Make("FriendsTitle", views);
+		Make("ScoreView", views);
 		Make("LoginPrompt", views);
 		highScore.contentHolder = Make("Table", board).transform;
 		for (int i = 0; i < 10; i++) {
@@ -165,7 +167,6 @@ public static class Program {
 		highScore.fbLogButtons = new[] { Art("LogIn"), Art("LogOut") };
 		highScore.defaultScoreSprite = Art("NoPicture");
 
-		Loader();
 		Make("FBController").AddComponent<FBController>();
 		Make("IAPManager").AddComponent<IAPManager>();
 	}

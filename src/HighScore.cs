@@ -97,12 +97,16 @@ public class HighScore : MonoBehaviour {
 		}
 	}
 
-	public void SwitchScores(bool toFriends){
+	public void SwitchScores(bool toLocal){
 		ClearTable ();
-		transform.FindChild ("Local").GetComponent<Renderer> ().material.SetFloat ("_EffectAmount", 1);
-		transform.FindChild ("FBFriends").GetComponent<Renderer> ().material.SetFloat ("_EffectAmount", 0);
+		transform.FindChild ("Local").GetComponent<Renderer> ().material.SetFloat ("_EffectAmount", toLocal ? 0 : 1);
+		transform.FindChild ("FBFriends").GetComponent<Renderer> ().material.SetFloat ("_EffectAmount", toLocal ? 1 : 0);
 		transform.GetChild(0).GetChild(0).GetChild(0).gameObject.SetActive(true);
 		transform.GetChild(0).GetChild(0).GetChild(1).gameObject.SetActive(false);
+		if (toLocal) {
+			PopulateLocalTable ();
+			return;
+		}
 		isFBScores = true;
 		if (FB.IsLoggedIn)
 			GetFacebookScores ();
@@ -196,7 +200,7 @@ public class HighScore : MonoBehaviour {
 	}
 
 	private void GetFacebookScores(){
-		FB.API ("/app/scores?field=scores,user.limit("+hsScores.Length+")", HttpMethod.GET, HandleFacebookScores);//user only works if logged in
+		FB.API ("/app/scores?fields=score,user&limit="+hsScores.Length, HttpMethod.GET, HandleFacebookScores);//user only works if logged in
 	}
 
     public static void SendFacebookScore(int amount) {

@@ -42,13 +42,15 @@ public class Jobs {
 	[Fact]
 	public void FacebookLoginShowsThePlayersScoresAndLogoutTheLocalTable() {
 		string output = Game.Play(1, "wait 0.1", "call HighScore LogToFB", "show FB-Login", "call FBController ForceSendScore 150",
-			"call HighScore SwitchScores true", "wait 0.1", "show Name0", "show Score0", "show Picture0",
+			"call HighScore SwitchScores false", "wait 0.1", "show Name0", "show Score0", "show Picture0",
+			"call HighScore SwitchScores true", "show Name0", "call HighScore SwitchScores false", "wait 0.1",
 			"call HighScore LogToFB", "show FB-Login", "show Name0", "show Picture0");
 		Assert.Contains("sprite LogOut", Game.Shows(output, "FB-Login")[0]);
 		Assert.Contains("sprite LogIn", Game.Shows(output, "FB-Login")[1]);
 		Assert.Contains("text \"Stand-in Player\", color " + Cyan, Game.Shows(output, "Name0")[0]);
 		Assert.Contains("text \"150\", color " + Cyan, Game.Shows(output, "Score0")[0]);
-		Assert.Equal("Player", Game.Texts(output, "Name0")[1]);
+		Assert.Contains("text \"Player\", color RGBA(1.000", Game.Shows(output, "Name0")[1]);
+		Assert.Equal("Player", Game.Texts(output, "Name0")[2]);
 		Assert.EndsWith("sprite blank", Game.Shows(output, "Picture0")[0]);
 		Assert.EndsWith("sprite NoPicture", Game.Shows(output, "Picture0")[1]);
 	}
