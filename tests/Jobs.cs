@@ -7,6 +7,8 @@ using Xunit;
 public class Jobs {
 	const string Cyan = "RGBA(0.000, 1.000, 1.000, 1.000)";
 	const string NextCourse = "call \"Main Camera\" NextCourse";
+	// Both balls in, then on to the next course.
+	static readonly string[] HoleOut = { "hit Ball1 Hole", "wait 0.1", "hit Ball2 Hole", NextCourse, "wait 0.5" };
 
 	[Fact]
 	public void SplashLoadsTheMenuAfterThreeAndAHalfSeconds() {
@@ -99,9 +101,8 @@ public class Jobs {
 
 	[Fact]
 	public void NextCourseMovesOnTwiceThenSavesAndReturnsToTheMenu() {
-		string[] holeOut = { "hit Ball1 Hole", "wait 0.1", "hit Ball2 Hole", NextCourse, "wait 0.5" };
-		string output = Game.Play(2, "wait 0.1", holeOut, "show GameStuff", "show ScoreBoard", "show Ball1", holeOut, "show GameStuff",
-			holeOut, "show \"Music(Clone)\"", Game.Navigate(432), Game.Stroke(0.5f), "wait 0.1", "show StrokeText");
+		string output = Game.Play(2, "wait 0.1", HoleOut, "show GameStuff", "show ScoreBoard", "show Ball1", HoleOut, "show GameStuff",
+			HoleOut, "show \"Music(Clone)\"", Game.Navigate(432), Game.Stroke(0.5f), "wait 0.1", "show StrokeText");
 		Assert.Equal(new[] { "(40.00, 0.50, -16.00)", "(85.00, 16.00, -25.00)" }, Game.Shows(output, "GameStuff").Select(l => l.Split("position ")[1].Trim()));
 		Assert.StartsWith("ScoreBoard: inactive", Game.Shows(output, "ScoreBoard")[0]);
 		Assert.StartsWith("Ball1: active", Game.Shows(output, "Ball1")[0]);
@@ -200,9 +201,8 @@ public class Jobs {
 
 	[Fact]
 	public void FacebookScoreIsPostedOnlyWhenBetter() {
-		string[] holeOut = { "hit Ball1 Hole", "wait 0.1", "hit Ball2 Hole", NextCourse, "wait 0.5" };
 		string output = Game.Play(1, "wait 0.1", "call FBController LogIn", "call FBController SendScore 5", "wait 0.1", "call FBController SendScore 3",
-			"call FBController SendScore 8", Game.Navigate(432), holeOut, holeOut, holeOut);
+			"call FBController SendScore 8", Game.Navigate(432), HoleOut, HoleOut, HoleOut);
 		Assert.Equal(new[] { "5", "8", "10" }, Regex.Matches(output, "POST /me/scores score=(-?\\d+)").Select(m => m.Groups[1].Value));
 		Assert.Contains("Analytics gameOver: score = -6", output);
 	}
