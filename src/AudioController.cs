@@ -53,9 +53,7 @@ public class AudioController : MonoBehaviour {
 	}
 
 	public void playSound(InterfaceSounds interfaceSounds){
-		AudioClip selectedClip = null;
-		selectedClip = GetEffectClip (interfaceSounds);
-		SoundsAudio [0].clip = selectedClip;
+		SoundsAudio [0].clip = GetEffectClip (interfaceSounds);
 		SoundsAudio [0].Play ();
 		
 	}

@@ -7,7 +7,7 @@ public class Obstacle : MonoBehaviour {
 	void OnCollisionEnter(Collision col){
 		if (col.gameObject.name.Contains ("Mine")) {
 			GetComponent<Rigidbody>().AddExplosionForce(200, transform.position, 5);
-			GameObject.FindGameObjectWithTag("Mine").gameObject.SetActive(false);
+			GameObject.FindGameObjectWithTag("Mine").SetActive(false);
 		} else if (col.gameObject.name.Contains ("SandPit")) {
 			GetComponent<SphereCollider>().material = Mat[0];
 		}

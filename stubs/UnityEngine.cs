@@ -57,7 +57,6 @@ namespace UnityEngine {
 			Host.roots.Add(this);
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && (transform.parent == null ? Host.roots.Contains(this) : transform.parent.gameObject.activeInHierarchy); } }
 		public void SetActive(bool value) { active = value; }
